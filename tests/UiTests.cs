@@ -31,6 +31,7 @@ namespace Combo.Tests
             StatusTileUi[] tiles = Object.FindObjectsOfType<StatusTileUi>();
             Assert.Equal(12, tiles.Length);
             Assert.Contains(tiles, t => Shows(t, "_reactionEnableHandle"));
+            Assert.NotEqual(0f, Get<UnityEngine.UI.RawImage>(Get<UvScrollerUi>(tiles[0], "_uvScroller"), "_rawImageUi").uvRect.x);
 
             MicrogameData data = NextGame();
             StatusTileUi active = Get<MicrogameStatusUi>(sequencer, "_statusUi").GetActiveTile();
@@ -133,6 +134,7 @@ namespace Combo.Tests
             SpringInterper spring = Player.Find<SpringInterper>("WindowSpring");
             RectTransform frame = Player.Find<RectTransform>("WindowFrame");
             AudioSource music = Player.Find<AudioSource>("Music");
+            RunUntil(() => spring.value > 0.5f);
             Assert.True(canvas.enabled);
             Assert.True(spring.value < 1f);
 
