@@ -46,8 +46,7 @@ namespace Example
         /// <summary>A button with its label on the same object.</summary>
         private static Button Button(string name, Component parent)
         {
-            Button button = Text(name, parent, name).gameObject.AddComponent<Button>();
-            return button;
+            return Text(name, parent, name).gameObject.AddComponent<Button>();
         }
 
         private static Sprite Art(string name)

@@ -271,7 +271,7 @@ namespace UnityEngine
             }
             if (mode == LoadSceneMode.Single)
             {
-                _scenes.ToArray().ToList().ForEach(Unload);
+                foreach (SceneData loaded in _scenes.ToArray()) Unload(loaded);
             }
             SceneData scene = new SceneData { name = name };
             _scenes.Add(scene);
