@@ -138,8 +138,8 @@ namespace UnityEngine
             }
             else if (obj is GameObject || obj is Transform)
             {
+                // Detached only after the walk, so activeInHierarchy still sees the old parent.
                 GameObject root = GameObjectOf(obj);
-                root.transform._parent?._children.Remove(root.transform);
                 foreach (GameObject go in Tree(root).Reverse())
                 {
                     foreach (Component c in go._components)
@@ -150,6 +150,7 @@ namespace UnityEngine
                     go._scene?.objects.Remove(go);
                     go._destroyed = true;
                 }
+                root.transform._parent?._children.Remove(root.transform);
             }
             obj._destroyed = true;
         }
