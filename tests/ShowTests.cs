@@ -57,7 +57,9 @@ namespace Combo.Tests
                     : game >= 5 ? MicrogameInstance.Difficulty.Medium : MicrogameInstance.Difficulty.Easy;
                 Assert.Equal(expected, Object.FindObjectOfType<MicrogameInstance>().difficulty);
                 Assert.Equal(Path.GetFileNameWithoutExtension(data.GetScenePath(expected)), SceneManager.GetSceneAt(1).name);
-                EndGame(true);
+                Assert.Equal(expected.ToString(), Get<TMPro.TextMeshProUGUI>(Get<DifficultyUi>(sequencer, "_difficultyUi"), "_difficultyTextUi").text);
+                // Losing the round that crosses the medium count still shows the rise.
+                EndGame(game != 4);
             }
             Run(3f);
             Assert.Contains("DifficultyText: Hard", Player.Screen());

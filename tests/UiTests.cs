@@ -41,6 +41,7 @@ namespace Combo.Tests
             EndGame(false);
             Run(2f);
             Assert.Equal(3, tiles.Count(t => Shows(t, "_loseEnableHandle")));
+            Assert.Equal(3, tiles.Count(t => t.hasLost));
             Assert.Equal(9, LiveTiles().Count);
             Assert.DoesNotContain(tiles, t => Shows(t, "_selectedEnableHandle"));
 

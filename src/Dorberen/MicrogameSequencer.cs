@@ -297,7 +297,7 @@ namespace Dorberen
                 MicrogameInstance.Difficulty difficulty = this._currentDifficulty;
 
                 // Difficulty is read once per round. It is used both to prepare the scene and to
-                // pick its path, and it is compared after a win to detect an increase.
+                // pick its path, and it is compared after the round to detect an increase.
                 MicrogameInstance.PrepSceneDifficulty(difficulty);
                 string scenePath = data.GetScenePath(difficulty);
                 // The load and unload callbacks match on this name, so it must be set before
@@ -360,14 +360,6 @@ namespace Dorberen
                 {
                     this._score++;
                     this._scoreUi.SetScore(this._score, true);
-
-                    // _gameCount was just incremented, so a threshold crossed this round shows
-                    // here. With a medium count of 5, winning the fifth game (count 4 to 5)
-                    // reports an increase.
-                    if (this._currentDifficulty != difficulty)
-                    {
-                        isDifficultyIncrease = true;
-                    }
                 }
                 else if (this._isFailStateActive)
                 {
@@ -375,6 +367,14 @@ namespace Dorberen
                     // loop ends only when the routine is stopped.
                     this._lives--;
                     this._livesUi.SetAmount(this._lives, false);
+                }
+
+                // _gameCount was just incremented, so a threshold crossed this round shows
+                // here, won or lost. With a medium count of 5, the fifth game (count 4 to 5)
+                // reports an increase.
+                if (this._currentDifficulty != difficulty)
+                {
+                    isDifficultyIncrease = true;
                 }
 
                 this._statusUi.OnResult(isMicrogameWin);

@@ -139,6 +139,7 @@ namespace Dorberen
         public void SetLose(bool isLose)
         {
             _loseEnableHandle.SetActive(isLose);
+            _hasLost = isLose;
 
             if (isLose)
             {
