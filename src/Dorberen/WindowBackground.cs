@@ -73,12 +73,12 @@ namespace Dorberen {
             transform.GetWorldCorners(_corners);
             Debug.DrawLine(_corners[2], _corners[0], Color.white, 5f);
 
-            Vector2 min = _animHandle.parent.InverseTransformPoint(_corners[2]);
-            Vector2 max = _animHandle.parent.InverseTransformPoint(_corners[0]);
-            result.size = min - max;
+            Vector2 max = _animHandle.parent.InverseTransformPoint(_corners[2]);
+            Vector2 min = _animHandle.parent.InverseTransformPoint(_corners[0]);
+            result.size = max - min;
             // Centre = bottom-left + half size, e.g. corners (0,0) and (100,50) give position
             // (50,25).
-            result.position = max + result.size * 0.5f;
+            result.position = min + result.size * 0.5f;
 
             return result;
         }
