@@ -117,11 +117,11 @@ namespace Dorberen
             Sprite previewSprite = data.previewSprite;
             _mainImageUi.sprite = previewSprite;
 
-            Graphic flashGraphicUi = _flash.flashGraphicUI;
+            Image flashImageUi = _flash.flashGraphicUI as Image;
             // The flash graphic copies the preview only when it is an Image.
-            if ((flashGraphicUi as Image) != null)
+            if (flashImageUi != null)
 			{
-                ((Image)flashGraphicUi).sprite = previewSprite;
+                flashImageUi.sprite = previewSprite;
             }
 
             if (clearReaction)
