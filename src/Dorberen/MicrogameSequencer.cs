@@ -353,10 +353,9 @@ namespace Dorberen
 
                 // Update score and determine win conditions
                 this._gameCount++;
-                bool isMicrogameWin = this._isMicrogameWin;
 
                 bool isDifficultyIncrease = false;
-                if (isMicrogameWin)
+                if (this._isMicrogameWin)
                 {
                     this._score++;
                     this._scoreUi.SetScore(this._score, true);
@@ -377,10 +376,10 @@ namespace Dorberen
                     isDifficultyIncrease = true;
                 }
 
-                this._statusUi.OnResult(isMicrogameWin);
+                this._statusUi.OnResult(this._isMicrogameWin);
 
                 float resultDelay = this._successDelay;
-                if (isMicrogameWin == false)
+                if (this._isMicrogameWin == false)
                 {
                     resultDelay = this._failureDelay;
                 }
