@@ -354,7 +354,6 @@ namespace Dorberen
                 // Update score and determine win conditions
                 this._gameCount++;
 
-                bool isDifficultyIncrease = false;
                 if (this._isMicrogameWin)
                 {
                     this._score++;
@@ -371,10 +370,7 @@ namespace Dorberen
                 // _gameCount was just incremented, so a threshold crossed this round shows
                 // here, won or lost. With a medium count of 5, the fifth game (count 4 to 5)
                 // reports an increase.
-                if (this._currentDifficulty != difficulty)
-                {
-                    isDifficultyIncrease = true;
-                }
+                bool isDifficultyIncrease = this._currentDifficulty != difficulty;
 
                 this._statusUi.OnResult(this._isMicrogameWin);
 
